@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.IO.Ports;
 using System.Threading;
+using System.Globalization;
 using UnityEngine.UI;
 
 public class Tracker : MonoBehaviour {
@@ -20,7 +21,7 @@ public class Tracker : MonoBehaviour {
 
         string[] args = Environment.GetCommandLineArgs();
         // A port name given as the first command-line argument wins over auto-detection.
-        if (args.Length > 1)
+        if (args.Length > 1 && !args[1].StartsWith("-"))
         {
             comport = args[1];
         }
@@ -98,9 +99,9 @@ public class Tracker : MonoBehaviour {
             {
                 // Expects "x,y,z" in degrees; a missing field or non-number lands in the catch and
                 // the rotation is left unchanged.
-                transform.localEulerAngles = new Vector3(float.Parse(orientationdata[0]), //x
-                                                     float.Parse(orientationdata[1]), //y
-                                                     float.Parse(orientationdata[2])); //z
+                transform.localEulerAngles = new Vector3(float.Parse(orientationdata[0], CultureInfo.InvariantCulture), //x
+                                                     float.Parse(orientationdata[1], CultureInfo.InvariantCulture), //y
+                                                     float.Parse(orientationdata[2], CultureInfo.InvariantCulture)); //z
 
                     statusMessage.text = "data received";
             }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity player, and the start: builds the scene, runs the frames, takes each typed
-// line as the next frame's key and prints the screen (status text and world rotation) as it changes.
+// Stand-in for the Unity player, and the start: runs the frames, takes typed lines as keys and
+// prints the status text and world rotation as they change.
 using System;
 using System.Collections.Concurrent;
 using System.Reflection;
@@ -26,7 +26,7 @@ static class Player
             if (Application.quitRequested)
             {
                 Call(tracker, "OnApplicationQuit");
-                // Ended, since the receive thread blocks in ReadLine.
+                // The receive thread blocks in ReadLine.
                 Environment.Exit(0);
             }
         }

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 using Xunit;
 
-// Each test runs the built program; the master side of a pseudo-terminal stands in for the sensor.
+// Each test runs the built program; a pseudo-terminal stands in for the sensor.
 public class TrackerTests : IDisposable
 {
     [DllImport("libc")] static extern int posix_openpt(int flags);
@@ -13,7 +13,7 @@ public class TrackerTests : IDisposable
     [DllImport("libc")] static extern int unlockpt(int fd);
     [DllImport("libc")] static extern IntPtr ptsname(int fd);
 
-    const string Turned = "(0.00000, 0.70711, 0.00000, 0.70711)";
+    const string Turned = "(0,00000, 0,70711, 0,00000, 0,70711)";
     FileStream sensor;
     string port;
     Process program;
@@ -33,13 +33,14 @@ public class TrackerTests : IDisposable
     {
         var start = new ProcessStartInfo("dotnet", new[] { typeof(Tracker).Assembly.Location, portName });
         start.RedirectStandardInput = start.RedirectStandardOutput = true;
+        start.Environment["LC_ALL"] = "de"; // comma decimals
         program = Process.Start(start);
         Expect(expected + portName);
     }
 
     void Send(string line) => sensor.Write(System.Text.Encoding.ASCII.GetBytes(line + "\n"));
 
-    // Fails when the program ends or stays silent before the screen shows the text.
+    // Fails if the program ends or stays silent before showing the text.
     void Expect(string text)
     {
         string line;
@@ -55,7 +56,7 @@ public class TrackerTests : IDisposable
     public void ConnectAndTrack()
     {
         Start(port, "Ready for input on ");
-        Send("0,90,0");
+        Send("0,90.0,0");
         Expect("data received " + Turned);
         Send("1,2");
         Expect("data format incorrect! " + Turned);
@@ -68,7 +69,7 @@ public class TrackerTests : IDisposable
         Send("0,90,0");
         Expect(Turned);
         program.StandardInput.WriteLine("space");
-        Expect("data received (0.00000, 0.00000, 0.00000, 1.00000)");
+        Expect("data received (0,00000, 0,00000, 0,00000, 1,00000)");
         Send("0,180,0");
         Expect("data received " + Turned);
     }
